@@ -1,0 +1,15 @@
+#!/bin/bash
+# Instaluje, czego brakuje (Mono, Xvfb, SQLite, Firebird), uruchamia zastępczy serwer Firebird,
+# buduje program i przechodzi testy.
+set -e
+cd "$(dirname "$0")"
+brak=""
+for pakiet in mono-complete xvfb xauth libsqlite3-0 sqlite3 firebird3.0-server; do
+    dpkg -s $pakiet >/dev/null 2>&1 || brak="$brak $pakiet"
+done
+if [ -n "$brak" ]; then
+    apt-get update
+    DEBIAN_FRONTEND=noninteractive apt-get install -y $brak
+fi
+bash stubs/firebird/serwer.sh
+LANG=pl_PL.UTF-8 DOTNET_CLI_UI_LANGUAGE=en xvfb-run -a dotnet test tests
