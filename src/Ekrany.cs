@@ -78,6 +78,7 @@ namespace CyvoNo
             // 
             this.BackColor = Color.FromArgb(13, 91, 160);
             this.ClientSize = new Size(240, 268);
+            this.Font = new Font("Tahoma", 8F, FontStyle.Regular);
             this.Controls.Add(this.comboBoxGrupy);
             this.Controls.Add(this.listView1);
             this.Controls.Add(this.buttonZamknij);

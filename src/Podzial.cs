@@ -261,6 +261,7 @@ namespace CyvoNo
             this.AutoScroll = true;
             this.BackColor = System.Drawing.Color.FromArgb(13, 91, 160);
             this.ClientSize = new System.Drawing.Size(240, 268);
+            this.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.Controls.Add(this.buttonAll2To1);
             this.Controls.Add(this.button2To1);
             this.Controls.Add(this.button1To2);

@@ -379,6 +379,7 @@ namespace CyvoNo
             this.AutoScroll = true;
             this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(13)))), ((int)(((byte)(91)))), ((int)(((byte)(160)))));
             this.ClientSize = new System.Drawing.Size(240, 268);
+            this.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.Controls.Add(this.labelKelner);
             this.Controls.Add(this.panelPolaczenie);
             this.Controls.Add(this.buttonWyslij);

@@ -83,6 +83,7 @@ namespace CyvoNo
             // 
             this.BackColor = Color.FromArgb(13, 91, 160);
             this.ClientSize = new Size(240, 268);
+            this.Font = new Font("Tahoma", 8F, FontStyle.Regular);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.label2);
             this.Controls.Add(this.label3);

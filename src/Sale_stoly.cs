@@ -97,6 +97,7 @@ namespace CyvoNo
             // 
             this.BackColor = Color.FromArgb(13, 91, 160);
             this.ClientSize = new Size(240, 268);
+            this.Font = new Font("Tahoma", 8F, FontStyle.Regular);
             this.Controls.Add(this.label1);
             this.Controls.Add(this.comboBoxSale);
             this.Controls.Add(this.listView1);

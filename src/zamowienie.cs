@@ -225,6 +225,7 @@ namespace CyvoNo
             this.AutoScroll = true;
             this.BackColor = Color.FromArgb(13, 91, 160);
             this.ClientSize = new Size(240, 268);
+            this.Font = new Font("Tahoma", 8F, FontStyle.Regular);
             this.Controls.Add(this.buttonInfo);
             this.Controls.Add(this.buttonCena);
             this.Controls.Add(this.buttonIlosc);

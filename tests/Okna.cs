@@ -55,8 +55,14 @@ namespace CyvoNo.Tests
             }
             else if (odpowiedzi.Count > 0 && odpowiedzi.Peek().Key == okno.GetType())
             {
-                try { odpowiedzi.Dequeue().Value(okno); }
-                catch (Exception e) { Komunikaty.Add("błąd odpowiedzi: " + e); okno.DialogResult = DialogResult.Cancel; }
+                // poza obsługą zegara, bo zegar Mono nie tyka, dopóki jego obsługa trwa, a odpowiedź
+                // może otworzyć kolejne okno modalne
+                Action<Form> odpowiedz = odpowiedzi.Dequeue().Value;
+                okno.BeginInvoke((MethodInvoker)delegate
+                {
+                    try { odpowiedz(okno); }
+                    catch (Exception e) { Komunikaty.Add("błąd odpowiedzi: " + e); okno.DialogResult = DialogResult.Cancel; }
+                });
             }
             else
             {
@@ -85,6 +91,21 @@ namespace CyvoNo.Tests
             widok.Items[wiersz].Selected = true;
         }
 
+        /// <summary>Wpisuje tekst na klawiaturze i zatwierdza (OK).</summary>
+        public static void Wpisz(Rabil klawiatura, string tekst)
+        {
+            klawiatura.textBox1.Text = tekst;
+            klawiatura.DialogResult = DialogResult.OK;
+        }
+
+        /// <summary>Wybiera w oknie Ekrany towar z grupy (grupy i towary w kolejności nazw).</summary>
+        public static void Dodaj(Ekrany ekrany, int[] towar)
+        {
+            Pole<ComboBox>(ekrany, "comboBoxGrupy").SelectedIndex = towar[0];
+            Wybierz(ekrany, "listView1", towar[1]);
+            Klik(ekrany, "listView1_ItemActivate");
+        }
+
         public static string[] Wiersze(object obiekt, string lista)
         {
             return Pole<ListView>(obiekt, lista).Items.Cast<ListViewItem>()
@@ -105,12 +126,14 @@ namespace CyvoNo.Tests
             get { return Path.Combine(Path.GetDirectoryName(typeof(Okno_gl).Assembly.Location), "CyvoNo.sdf"); }
         }
 
+        public static Okno_gl Okno;
+
         public static Okno_gl Nowy()
         {
             if (glob.bazams != null) glob.bazams.Close();
             File.Delete(Plik);
             Okna.Start();
-            Okno_gl okno = new Okno_gl();
+            Okno_gl okno = Okno = new Okno_gl();
             fun.mbdms("update USTAWIENIA set SERVER_NAME = '127.0.0.1', SERVER_MOBILE = '127.0.0.1', BASE_PATH = '" + BazaFb + "', CARD_NAME = 'lo'");
             UstawieniaPolaczen.Load();
             return okno;
@@ -123,6 +146,26 @@ namespace CyvoNo.Tests
             okno.Logowanie(haslo);
             Okna.Komunikaty.Clear();
             return new Rachunki();
+        }
+
+        // towary próbki jako (grupa, pozycja): grupy Dania, Napoje
+        public static readonly int[] DanieDnia = { 0, 0 }, Pstrag = { 0, 1 }, Schabowy = { 0, 2 };
+        public static readonly int[] Herbata = { 1, 0 }, Kawa = { 1, 1 };
+
+        /// <summary>
+        /// Nowy rachunek na stoliku podanym na klawiaturze, z podanymi towarami, zamknięty (Zamknij).
+        /// </summary>
+        public static void NowyRachunek(Rachunki rach, int stolik, params int[][] towary)
+        {
+            Konfiguracja.SetSaleStoly(false);
+            Okna.Odpowiedz<Rabil>(r => Okna.Wpisz(r, stolik.ToString()));
+            Okna.Odpowiedz<Zamowienie>(z =>
+            {
+                foreach (int[] towar in towary) Okna.Klik(z, "button2_Click");
+                Okna.Klik(z, "button1_Click");
+            });
+            foreach (int[] towar in towary) Okna.Odpowiedz<Ekrany>(e => Okna.Dodaj(e, towar));
+            Okna.Klik(rach, "buttonNowy_Click");
         }
 
         public static object Wartosc(string sql)
