@@ -4,6 +4,7 @@
 // integer jako Int32, numeric(p,s) jako Decimal ze skalą s, tekst jako String, COUNT jako Int32,
 // SUM po kolumnie numeric jako Decimal. Polecenia programu zostają bez zmian: zastępstwo
 // dopasowuje je do SQLite (kolumny identity, SUM).
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
@@ -98,8 +99,20 @@ namespace System.Data.SqlServerCe
 
         public SqlCeDataReader ExecuteReader()
         {
+            // SUM(kolumna) as NAZWA ma skalę kolumny numeric(p,s), np. 22,00
+            Dictionary<string, int> skale = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+            foreach (Match suma in Regex.Matches(CommandText, @"\bsum\((?:\w+\.)?(\w+)\)\s+as\s+(\w+)", RegexOptions.IgnoreCase))
+            {
+                SqliteCommand schemat = sqlite.Connection.CreateCommand();
+                schemat.CommandText = "select group_concat(sql, ' ') from sqlite_master";
+                Match typ = Regex.Match((string)schemat.ExecuteScalar(), @"\b" + suma.Groups[1].Value + @" numeric\(\d+,(\d+)\)", RegexOptions.IgnoreCase);
+                if (typ.Success)
+                {
+                    skale[suma.Groups[2].Value] = int.Parse(typ.Groups[1].Value, CultureInfo.InvariantCulture);
+                }
+            }
             sqlite.CommandText = Dopasuj(CommandText);
-            return new SqlCeDataReader(sqlite.ExecuteReader());
+            return new SqlCeDataReader(sqlite.ExecuteReader(), skale);
         }
 
         // Polecenie się nie zmienia; otwarty czytnik sam zwalnia swoje zapytanie
@@ -125,8 +138,13 @@ namespace System.Data.SqlServerCe
     public class SqlCeDataReader : IDisposable
     {
         private readonly SqliteDataReader sqlite;
+        private readonly Dictionary<string, int> skale;
 
-        internal SqlCeDataReader(SqliteDataReader czytnik) { sqlite = czytnik; }
+        internal SqlCeDataReader(SqliteDataReader czytnik, Dictionary<string, int> skale)
+        {
+            sqlite = czytnik;
+            this.skale = skale;
+        }
 
         public bool Read() { return sqlite.Read(); }
         public bool IsDBNull(int i) { return sqlite.IsDBNull(i); }
@@ -153,10 +171,18 @@ namespace System.Data.SqlServerCe
                 }
                 string typ = sqlite.GetDataTypeName(i).ToLowerInvariant();
                 Match numeric = Regex.Match(typ, @"^numeric\(\d+,(\d+)\)");
+                int skala;
                 if (numeric.Success)
                 {
+                    skala = int.Parse(numeric.Groups[1].Value, CultureInfo.InvariantCulture);
+                }
+                else if (!skale.TryGetValue(sqlite.GetName(i), out skala))
+                {
+                    skala = -1;
+                }
+                if (skala >= 0)
+                {
                     // 10 w kolumnie numeric(10,3) czyta się jako 10,000
-                    int skala = int.Parse(numeric.Groups[1].Value, CultureInfo.InvariantCulture);
                     return Math.Round(Convert.ToDecimal(wartosc), skala) + new decimal(0, 0, 0, false, (byte)skala);
                 }
                 if (typ.Contains("int") || (typ == "" && wartosc is long))

@@ -130,6 +130,11 @@ namespace CyvoNo.Tests
 
         public static Okno_gl Nowy()
         {
+            // serwer zastępczy bez śladów poprzednich testów i bez wolnego miejsca w licencji
+            foreach (string tabela in new[] { "TEMP_P where NR > 2", "POCKET", "TEMP_11", "POCKET_R", "RACHUNKI" })
+            {
+                Fb("delete from " + tabela);
+            }
             if (glob.bazams != null) glob.bazams.Close();
             File.Delete(Plik);
             Okna.Start();
