@@ -12,4 +12,4 @@ if [ -n "$brak" ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y $brak
 fi
 bash stubs/firebird/serwer.sh
-LANG=pl_PL.UTF-8 DOTNET_CLI_UI_LANGUAGE=en xvfb-run -a dotnet test tests
+LANG=pl_PL.UTF-8 DOTNET_CLI_UI_LANGUAGE=en timeout 1800 xvfb-run -a dotnet test tests

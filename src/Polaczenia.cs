@@ -15,15 +15,17 @@ namespace CyvoNo
         /// <param name="cicho">true - bez komunikatów (praca w tle)</param>
         public static void WlaczWiFi(int sekundy, bool cicho)
         {
+            // karta wybierana na boku, bo drugi wątek może właśnie sprawdzać glob.ada
+            OpenNETCF.Net.Adapter wybrana = null;
             glob.ac = OpenNETCF.Net.Networking.GetAdapters();
-            glob.ada = null;
             foreach (OpenNETCF.Net.Adapter karta in glob.ac)
             {
                 if (karta.Name == UstawieniaPolaczen.GetKartaWiFi())
                 {
-                    glob.ada = karta;
+                    wybrana = karta;
                 }
             }
+            glob.ada = wybrana;
             if (glob.ada == null)
             {
                 if (!cicho) Mess.DoWarning("Nie znaleziono karty WiFi ! Wybierz ją w ustawieniach terminala !");

@@ -45,7 +45,6 @@ namespace System.Data.SqlServerCe
         public void Open() { sqlite.Open(); }
         public void Close() { sqlite.Close(); }
         public void Dispose() { sqlite.Dispose(); }
-        public ConnectionState State { get { return sqlite.State; } }
         public SqlCeCommand CreateCommand() { return new SqlCeCommand(this); }
         public SqlCeTransaction BeginTransaction() { return new SqlCeTransaction(sqlite.BeginTransaction()); }
     }
@@ -58,7 +57,6 @@ namespace System.Data.SqlServerCe
 
         public void Commit() { sqlite.Commit(); }
         public void Commit(CommitMode tryb) { sqlite.Commit(); }
-        public void Rollback() { sqlite.Rollback(); }
         public void Dispose() { sqlite.Dispose(); }
     }
 

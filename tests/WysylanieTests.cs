@@ -6,7 +6,7 @@ namespace CyvoNo.Tests
 {
     public class WysylanieTests
     {
-        private static void Wolna_licencja()
+        private static void WolnaLicencja()
         {
             Terminal.Fb("insert into TEMP_P values (3, '')");
         }
@@ -27,7 +27,7 @@ namespace CyvoNo.Tests
             Assert.Equal(0L, IleNaSerwerze("POCKET", "1 = 1"));
 
             Okna.Komunikaty.Clear();
-            Wolna_licencja();
+            WolnaLicencja();
             Okna.Klik(rach, "buttonWyslij_Click");
             Assert.Empty(Okna.Komunikaty);
             Assert.Equal(Sesja.GetKomp(), Terminal.Fb("select KOMP from TEMP_P where NR = 3"));
@@ -43,7 +43,7 @@ namespace CyvoNo.Tests
         public void RachunekInnegoTerminalaNieJestWysylany()
         {
             Rachunki rach = Terminal.Zalogowany();
-            Wolna_licencja();
+            WolnaLicencja();
             Terminal.NowyRachunek(rach, 1, Terminal.Kawa);
             Okna.Klik(rach, "buttonWyslij_Click");
             // stolik 2 (11) zajął inny terminal, a wysłany 1 (11) przejął inny terminal po wysłaniu
@@ -76,7 +76,7 @@ namespace CyvoNo.Tests
         public void RozliczenieRachunku()
         {
             Rachunki rach = Terminal.Zalogowany();
-            Wolna_licencja();
+            WolnaLicencja();
             Terminal.NowyRachunek(rach, 1, Terminal.Kawa);
             Terminal.NowyRachunek(rach, 2, Terminal.DanieDnia);
             Okna.Klik(rach, "buttonWyslij_Click");
@@ -107,21 +107,25 @@ namespace CyvoNo.Tests
         {
             // Jan płaci tylko gotówką
             Rachunki rach = Terminal.Zalogowany("5678");
-            Wolna_licencja();
+            WolnaLicencja();
             Terminal.NowyRachunek(rach, 1, Terminal.Kawa);
             Okna.Klik(rach, "buttonWyslij_Click");
             Terminal.Fb("update RACHUNKI set KOMP = 'INNY'");
             Okna.Odpowiedz<Rozliczenie>(r =>
             {
                 r.Controls.OfType<Button>().Single(b => b.Text == "Karta").PerformClick();
+                fun.mbdms("update POZRACH set WART_BU = 0");
+                r.Controls.OfType<Button>().Single(b => b.Text == "Gotówka").PerformClick();
+                fun.mbdms("update POZRACH set WART_BU = 8");
                 r.Controls.OfType<Button>().Single(b => b.Text == "Gotówka").PerformClick();
                 Okna.Klik(r, "buttonAnuluj_Click");
             });
             Okna.Wybierz(rach, "listView1", 0);
             Okna.Klik(rach, "buttonRozlicz_Click");
-            Assert.Equal(2, Okna.Komunikaty.Count);
+            Assert.Equal(3, Okna.Komunikaty.Count);
             Assert.Equal("Nie masz uprawnień do tej formy płatności !", Okna.Komunikaty[0]);
-            Assert.StartsWith("Rachunek został przejęty przez inny terminal", Okna.Komunikaty[1]);
+            Assert.Equal("Nie masz uprawnień do rozliczenia rachunku zerowego !", Okna.Komunikaty[1]);
+            Assert.StartsWith("Rachunek został przejęty przez inny terminal", Okna.Komunikaty[2]);
             Assert.Equal(0L, IleNaSerwerze("POCKET_R", "1 = 1"));
             Assert.Equal(new[] { "1 (11)/Okno|-|8,00|!!!" }, Okna.Wiersze(rach, "listView1"));
         }
@@ -130,7 +134,7 @@ namespace CyvoNo.Tests
         public void PodzialRachunku()
         {
             Rachunki rach = Terminal.Zalogowany();
-            Wolna_licencja();
+            WolnaLicencja();
             Terminal.NowyRachunek(rach, 1, Terminal.Kawa, Terminal.Herbata, Terminal.Schabowy);
             fun.mbdms("update POZRACH set ILOSC = 3, WART_BU = 24 where ID_TW = 1");
             Okna.Klik(rach, "buttonWyslij_Click");
@@ -168,7 +172,7 @@ namespace CyvoNo.Tests
         public void PolaczenieRachunkow()
         {
             Rachunki rach = Terminal.Zalogowany();
-            Wolna_licencja();
+            WolnaLicencja();
             Terminal.NowyRachunek(rach, 1, Terminal.Kawa);
             Terminal.NowyRachunek(rach, 2, Terminal.Herbata, Terminal.Schabowy);
             Okna.Klik(rach, "buttonWyslij_Click");

@@ -19,6 +19,8 @@ namespace CyvoNo.Tests
             Assert.Equal(0, Terminal.Wartosc("select COUNT(*) from RACHUNKI"));
 
             Terminal.NowyRachunek(rach, 2, Terminal.Kawa);
+            // rachunek zamknięty bez pozycji znika
+            Terminal.NowyRachunek(rach, 3);
 
             Konfiguracja.SetSaleStoly(true);
             string naglowek = null;
@@ -102,7 +104,7 @@ namespace CyvoNo.Tests
             Rachunki rach = Terminal.Zalogowany("5678");
             Terminal.NowyRachunek(rach, 1, Terminal.Kawa, Terminal.Herbata);
             fun.mbdms("update POZRACH set ILOSC = 3");
-            fun.mbdms("update POZRACH set ILOSC_POP = ILOSC, WART_JB_POP = WART_JB, NR_POZ = NR_POZ where NR_POZ = 1");
+            fun.mbdms("update POZRACH set ILOSC_POP = ILOSC, WART_JB_POP = WART_JB where NR_POZ = 1");
             string[] lista = null;
             Okna.Odpowiedz<Zamowienie>(z =>
             {
