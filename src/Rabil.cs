@@ -59,6 +59,9 @@ namespace CyvoNo
             this.buttonAnuluj = Klawisz("Anuluj", 130, 230, new EventHandler(this.buttonAnuluj_Click));
             this.buttonOK.Size = new Size(80, 24);
             this.buttonAnuluj.Size = new Size(80, 24);
+            // napisy Tahomą 12 nie mieszczą się w przyciskach wysokości 24 i Mono ich nie rysuje
+            this.buttonOK.Font = new Font("Tahoma", 9F, FontStyle.Bold);
+            this.buttonAnuluj.Font = new Font("Tahoma", 9F, FontStyle.Bold);
             // 
             // Rabil
             // 
