@@ -29,6 +29,8 @@ namespace CyvoNo
             if(recordh.Read()){
                 tempPoz = recordh.GetInt32(0);            
             }
+            recordh.Dispose();
+            wynikh.Dispose();
             return tempPoz;			
 		}
 		#region KONSTRUKTOR

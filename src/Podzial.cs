@@ -442,7 +442,7 @@ namespace CyvoNo
                 bool blad = false;
                 // Asks again until the amount lies in (0, ILOSC]; Cancel sets blad and leaves the
                 // tables unchanged.
-                while ((przenieslem > ILOSC || przenieslem == 0) && !blad)
+                while ((przenieslem > ILOSC || przenieslem <= 0) && !blad)
                 {
                     Rabil myNewForm = new Rabil();
                     myNewForm.label1.Text = "Ilość do przeniesienia";
@@ -469,7 +469,7 @@ namespace CyvoNo
                         {
                             przenieslem = 0;
                         }
-                        if (przenieslem > ILOSC || przenieslem == 0)
+                        if (przenieslem > ILOSC || przenieslem <= 0)
                         {
                             Mess.DoWarning("Nieprawidłowa ilość !");
                         }

@@ -441,6 +441,11 @@ namespace CyvoNo
 				{
 					glob.nr_stolika_akt = Convert.ToInt32(frm.textBox1.Text);
 				}
+				else
+				{
+					// Cancelling the keypad, like the picker, leaves no table, so no bill is created.
+					glob.nr_stolika_akt = 0;
+				}
 				frm.button_przecinek.Enabled = true;
 				frm.Dispose();
 			}
@@ -983,6 +988,11 @@ namespace CyvoNo
 
 		private void menuItem2_Click(object sender, System.EventArgs e)
 		{
+			if (listView1.FocusedItem == null)
+			{
+				Mess.DoWarning("Musisz wybrać rachunek !");
+				return;
+			}
 			//
 			if (listView1.FocusedItem.SubItems[3].Text.ToString() == "")
 			{
@@ -1015,6 +1025,11 @@ namespace CyvoNo
 			// Merge mode disables the other actions and the context menu. The first bill's id is
 			// stored in glob.idrach1 until a second bill is tapped, or the green panel is tapped
 			// to cancel.
+			if (listView1.FocusedItem == null)
+			{
+				Mess.DoWarning("Musisz wybrać rachunek !");
+				return;
+			}
 			if (listView1.FocusedItem.SubItems[3].Text.ToString() == "")
 			{
 				glob.probny = Convert.ToInt32(listView1.FocusedItem.SubItems[8].Text.ToString());

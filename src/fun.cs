@@ -112,43 +112,50 @@ namespace CyvoNo
             {
                 if (Baza.FbPolacz(7)) // polaczenie z baza Firebird
                 {
-                    // sprawdz czy nie przejety rachunek przez inny terminal
-                    var fbcom = glob.bazafb.CreateCommand();
-                    fbcom.CommandText = "select COUNT(*) from RACHUNKI";
-                    fbcom.CommandText += " where (ID_ST = @id_st) and (POZ_ST = @poz_st)";
-                    fbcom.CommandText += " and (KOMP = @komp) and (ROZLICZ = 0) and (ARCH = 0)";
-                    fbcom.Parameters.Add("@id_st", glob.stolik_akt.ToString());
-                    fbcom.Parameters.Add("@poz_st", glob.poz_st_akt.ToString());
-                    fbcom.Parameters.Add("@komp", Sesja.GetKomp());
-                    glob.rekordyfb = fbcom.ExecuteReader();
-                    glob.rekordyfb.Read();
-                    if (glob.rekordyfb.GetInt32(0) > 0)
+                    try
                     {
-                        FbTransaction trans = glob.bazafb.BeginTransaction();
-                        var fbins = glob.bazafb.CreateCommand();
-                        fbins.Transaction = trans;
-                        fbins.CommandText = "insert into POCKET_R (ID_ST, POZ_ST, ID_FO, KOMP, ID_UZ, ETAP, SERVER_MOBILE)";
-                        fbins.CommandText += " values(@id_st, @poz_st, @id_fo, @komp, @id_uz, '1', @server_mobile)";
-                        fbins.Parameters.Add("@id_st", glob.stolik_akt.ToString());
-                        fbins.Parameters.Add("@poz_st", glob.poz_st_akt.ToString());
-                        fbins.Parameters.Add("@id_fo", forma.ToString());
-                        fbins.Parameters.Add("@komp", Sesja.GetKomp());
-                        fbins.Parameters.Add("@id_uz", Sesja.GetIdUz().ToString());
-                        fbins.Parameters.Add("@server_mobile", UstawieniaPolaczen.GetSerwerMobile());
-                        fbins.ExecuteNonQuery();
-                        // zatwierdzenie
-                        trans.Commit();
-                        fbins.Dispose();
-                        trans.Dispose();
-                        glob.probny++;
-                        mbdms("update RACHUNKI set PROBNY = " + glob.probny.ToString() + " where ID_R = " + glob.rachunek_akt.ToString());
-                        ok = true;
+                        // sprawdz czy nie przejety rachunek przez inny terminal
+                        var fbcom = glob.bazafb.CreateCommand();
+                        fbcom.CommandText = "select COUNT(*) from RACHUNKI";
+                        fbcom.CommandText += " where (ID_ST = @id_st) and (POZ_ST = @poz_st)";
+                        fbcom.CommandText += " and (KOMP = @komp) and (ROZLICZ = 0) and (ARCH = 0)";
+                        fbcom.Parameters.Add("@id_st", glob.stolik_akt.ToString());
+                        fbcom.Parameters.Add("@poz_st", glob.poz_st_akt.ToString());
+                        fbcom.Parameters.Add("@komp", Sesja.GetKomp());
+                        glob.rekordyfb = fbcom.ExecuteReader();
+                        glob.rekordyfb.Read();
+                        if (glob.rekordyfb.GetInt32(0) > 0)
+                        {
+                            FbTransaction trans = glob.bazafb.BeginTransaction();
+                            var fbins = glob.bazafb.CreateCommand();
+                            fbins.Transaction = trans;
+                            fbins.CommandText = "insert into POCKET_R (ID_ST, POZ_ST, ID_FO, KOMP, ID_UZ, ETAP, SERVER_MOBILE)";
+                            fbins.CommandText += " values(@id_st, @poz_st, @id_fo, @komp, @id_uz, '1', @server_mobile)";
+                            fbins.Parameters.Add("@id_st", glob.stolik_akt.ToString());
+                            fbins.Parameters.Add("@poz_st", glob.poz_st_akt.ToString());
+                            fbins.Parameters.Add("@id_fo", forma.ToString());
+                            fbins.Parameters.Add("@komp", Sesja.GetKomp());
+                            fbins.Parameters.Add("@id_uz", Sesja.GetIdUz().ToString());
+                            fbins.Parameters.Add("@server_mobile", UstawieniaPolaczen.GetSerwerMobile());
+                            fbins.ExecuteNonQuery();
+                            // zatwierdzenie
+                            trans.Commit();
+                            fbins.Dispose();
+                            trans.Dispose();
+                            glob.probny++;
+                            mbdms("update RACHUNKI set PROBNY = " + glob.probny.ToString() + " where ID_R = " + glob.rachunek_akt.ToString());
+                            ok = true;
+                        }
+                        else
+                        {
+                            // rachunek nie do rozliczenia
+                            mbdms("update RACHUNKI set WYS = 3 where ID_R = " + glob.rachunek_akt.ToString());
+                            Mess.DoWarning("Rachunek został przejęty przez inny terminal ! Rozliczenie nie jest możliwe !");
+                        }
                     }
-                    else
+                    catch (Exception)
                     {
-                        // rachunek nie do rozliczenia
-                        mbdms("update RACHUNKI set WYS = 3 where ID_R = " + glob.rachunek_akt.ToString());
-                        Mess.DoWarning("Rachunek został przejęty przez inny terminal ! Rozliczenie nie jest możliwe !");
+                        Mess.DoWarning("Nastąpił problem z rozliczeniem rachunku !");
                     }
                     glob.bazafb.Close();
                 }

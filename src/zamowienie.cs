@@ -287,8 +287,8 @@ namespace CyvoNo
                 // handlers cut that last character off again, so the "x" suffix must stay.
                 string ilosc = glob.rekordyms1.GetDecimal(2).ToString();
           
-                // A quantity with no decimal separator, such as "10", loses its zeros here too,
-                // and a value of zero reduces to an empty string, which makes Substring throw.
+                // ILOSC is numeric(10,3), so the text always has a comma and three decimals: 10
+                // reads 10,000 and shows "10x", zero reads 0,000 and shows "0x".
                 while (ilosc.Substring(ilosc.Length - 1, 1) == "0")
                 {
                     ilosc = ilosc.Substring(0, ilosc.Length - 1);
@@ -394,12 +394,13 @@ namespace CyvoNo
                 if (glob.rekordyms1.Read())
                     ilosc_pop = Convert.ToDecimal(glob.rekordyms1.GetDecimal(0));
                 // With the before-order right, a decrease is clamped so the quantity never drops
-                // below ILOSC_POP. The value is re-read as a double from the still-open reader.
+                // below ILOSC_POP.
                 if ((Uprawnienia.usuwanie_przed_zam == 1) && (ilosc_pop > ilosc))
-                    ilosc = Convert.ToDecimal(glob.rekordyms1.GetDouble(0));
-                // A quantity of zero or less marks the line for removal instead of saving it.
+                    ilosc = ilosc_pop;
+                // A quantity of zero or less removes the line as the delete button does, with its
+                // rights check, instead of saving it.
                 if (ilosc <= 0)
-                    Bills.ZaznaczPozycjeDoUsuniecia(glob.rachunek_akt, nr_poz);
+                    button5_Click(sender, e);
                 else
                 {
                     Bills.ZmianaIlosciNaPozycji(glob.rachunek_akt, nr_poz, ilosc, true);

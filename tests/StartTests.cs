@@ -82,9 +82,18 @@ namespace CyvoNo.Tests
             fun.mbdms("update USTAWIENIA set BASE_PATH = '/nie/ma/takiej.fdb'");
             UstawieniaPolaczen.Load();
             Assert.False(Import.Start(okno));
-            Assert.Equal(2, Okna.Komunikaty.Count);
+            // stolik bez położenia na serwerze przerywa import: nic z niego nie zostaje
+            fun.mbdms("update USTAWIENIA set BASE_PATH = '" + Terminal.BazaFb + "'");
+            UstawieniaPolaczen.Load();
+            Terminal.Fb("insert into STOLY (ID_ST, ID_SA, NR_ST, NAZWA_ST, ID_LOK) values (99, 1, 99, '99', 100001)");
+            try { Assert.False(Import.Start(okno)); }
+            finally { Terminal.Fb("delete from STOLY where ID_ST = 99"); }
+            Assert.Equal(3, Okna.Komunikaty.Count);
             Assert.Contains("karty WiFi", Okna.Komunikaty[0]);
             Assert.Contains("Brak połączenia z bazą", Okna.Komunikaty[1]);
+            Assert.Equal("Nastąpił problem z importem ustawień !", Okna.Komunikaty[2]);
+            Assert.Equal(0, Terminal.Wartosc("select COUNT(*) from SALE"));
+            Assert.False(okno.panel1.Visible);
             Assert.False(Wersja.CzyDaneAktualne());
         }
 

@@ -152,8 +152,10 @@ namespace CyvoNo.Tests
                 sumy = Okna.Pole<Label>(p, "label3").Text + "/" + Okna.Pole<Label>(p, "label4").Text;
                 Okna.Klik(p, "buttonPodziel_Click");
             });
+            Okna.Odpowiedz<Rabil>(r => Okna.Wpisz(r, "-1"));
             Okna.Odpowiedz<Rabil>(r => Okna.Wpisz(r, "2"));
             Okna.Odpowiedz<Rabil>(r => Okna.Wpisz(r, "1"));
+            Okna.Klik(rach, "menuItem2_Click");
             Okna.Wybierz(rach, "listView1", 0);
             Okna.Klik(rach, "menuItem2_Click");
             Assert.Equal(new[] { "1|Kawa|2x|16,00", "2|Herbata|1x|6,00" }, gora);
@@ -165,7 +167,7 @@ namespace CyvoNo.Tests
             Assert.Equal(2L, IleNaSerwerze("POCKET", "ETAP = 5"));
             Assert.Equal(4L, IleNaSerwerze("TEMP_11", "ID_POCKET in (select ID_POCKET from POCKET where ETAP = 5)"));
             Assert.Equal(new[] { "1 (11)/Okno|-|22,00|", "1 (12)/Okno|-|33,00|" }, Okna.Wiersze(rach, "listView1"));
-            Assert.Empty(Okna.Komunikaty);
+            Assert.Equal(new[] { "Musisz wybrać rachunek !", "Nieprawidłowa ilość !" }, Okna.Komunikaty);
         }
 
         [Fact]
@@ -177,6 +179,7 @@ namespace CyvoNo.Tests
             Terminal.NowyRachunek(rach, 2, Terminal.Herbata, Terminal.Schabowy);
             Okna.Klik(rach, "buttonWyslij_Click");
             rach.Show();
+            Okna.Klik(rach, "menuItem9_Click");
             Okna.Wybierz(rach, "listView1", 0);
             Okna.Klik(rach, "menuItem9_Click");
             Okna.Wybierz(rach, "listView1", 1);
@@ -188,7 +191,7 @@ namespace CyvoNo.Tests
             rach.Close();
             Assert.Equal(new[] { "2 (11)|-|39,00|" }, Okna.Wiersze(rach, "listView1"));
             Assert.Equal(3L, IleNaSerwerze("TEMP_11", "ID_POCKET = (select max(ID_POCKET) from POCKET where ETAP = 5)"));
-            Assert.Empty(Okna.Komunikaty);
+            Assert.Equal(new[] { "Musisz wybrać rachunek !" }, Okna.Komunikaty);
         }
     }
 }

@@ -21,6 +21,9 @@ namespace CyvoNo.Tests
             Terminal.NowyRachunek(rach, 2, Terminal.Kawa);
             // rachunek zamknięty bez pozycji znika
             Terminal.NowyRachunek(rach, 3);
+            // klawiatura anulowana: żadnego rachunku
+            Okna.Odpowiedz<Rabil>(r => r.DialogResult = DialogResult.Cancel);
+            Okna.Klik(rach, "buttonNowy_Click");
 
             Konfiguracja.SetSaleStoly(true);
             string naglowek = null;
@@ -102,8 +105,8 @@ namespace CyvoNo.Tests
         {
             // Jan ma tylko usuwanie przed zamówieniem (POS_0018)
             Rachunki rach = Terminal.Zalogowany("5678");
-            Terminal.NowyRachunek(rach, 1, Terminal.Kawa, Terminal.Herbata);
-            fun.mbdms("update POZRACH set ILOSC = 3");
+            Terminal.NowyRachunek(rach, 1, Terminal.Kawa, Terminal.Herbata, Terminal.Schabowy);
+            fun.mbdms("update POZRACH set ILOSC = 3 where NR_POZ < 3");
             fun.mbdms("update POZRACH set ILOSC_POP = ILOSC, WART_JB_POP = WART_JB where NR_POZ = 1");
             string[] lista = null;
             Okna.Odpowiedz<Zamowienie>(z =>
@@ -112,13 +115,16 @@ namespace CyvoNo.Tests
                 Okna.Wybierz(z, "listView1", 0); Okna.Klik(z, "button5_Click");
                 Okna.Wybierz(z, "listView1", 1); Okna.Klik(z, "button4_Click");
                 Okna.Wybierz(z, "listView1", 1); Okna.Klik(z, "button5_Click");
+                // bez żadnego prawa usuwania -1 nie usuwa pozycji z ilością 1
+                Uprawnienia.usuwanie_przed_zam = 0;
+                Okna.Wybierz(z, "listView1", 1); Okna.Klik(z, "button4_Click");
                 lista = Okna.Wiersze(z, "listView1");
                 Okna.Klik(z, "button1_Click");
             });
             Okna.Wybierz(rach, "listView1", 0);
             Okna.Klik(rach, "buttonKontynuuj_Click");
-            Assert.Equal(new[] { "1|Kawa|3x|24,00" }, lista);
-            Assert.Equal(new[] { "Nie masz uprawnień do tej operacji !" }, Okna.Komunikaty);
+            Assert.Equal(new[] { "1|Kawa|3x|24,00", "2|Schabowy|1x|25,00" }, lista);
+            Assert.Equal(new[] { "Nie masz uprawnień do tej operacji !", "Nie masz uprawnień do tej operacji !" }, Okna.Komunikaty);
         }
 
         [Fact]
