@@ -237,16 +237,16 @@ namespace CyvoNo
         /// <param name="moment_bonowania">true-etap bonowania/false-płatności</param>
         static public void ZmianaIlosciNaPozycji(long identyfikator_rachunku, int nr_poz, decimal nowa_ilosc, int znacznik_waga, bool moment_bonowania)
         {
-            string zights = "update POZRACH";
+            string zapytanie = "update POZRACH";
             // Decimal text follows the current culture; the comma is changed to a dot so a Polish
             // "2,5" is written as the SQL literal 2.5.
-            zights = zights + " set ILOSC = '" + nowa_ilosc.ToString().Replace(',', '.');
+            zapytanie = zapytanie + " set ILOSC = '" + nowa_ilosc.ToString().Replace(',', '.');
             // A negative flag, as passed by the shorter overload, leaves ZN_WAGA unchanged.
             if (znacznik_waga >= 0) {
-                zights = zights + "', ZN_WAGA = '" + znacznik_waga.ToString();
+                zapytanie = zapytanie + "', ZN_WAGA = '" + znacznik_waga.ToString();
             }
-            zights = zights + "' where (NR_POZ = " + nr_poz.ToString() + ") and (ID_R = " + identyfikator_rachunku.ToString() + ")";
-            fun.mbdms(zights);
+            zapytanie = zapytanie + "' where (NR_POZ = " + nr_poz.ToString() + ") and (ID_R = " + identyfikator_rachunku.ToString() + ")";
+            fun.mbdms(zapytanie);
         }
 
         static public void ZmianaCenyNaPozycji(long identyfikator_rachunku, int nr_poz, decimal nowa_cena)
@@ -256,15 +256,15 @@ namespace CyvoNo
 
         static public void ZmianaCenyNaPozycji(long identyfikator_rachunku, int nr_poz, decimal nowa_cena, int znacznik_cena)
         {
-            string buyg = "update POZRACH";
-            buyg = buyg + " set WART_JB = '" + nowa_cena.ToString().Replace(',', '.');
+            string zapytanie = "update POZRACH";
+            zapytanie = zapytanie + " set WART_JB = '" + nowa_cena.ToString().Replace(',', '.');
             if (znacznik_cena >= 0) {
-                buyg = buyg + "', ZN_CENA = '" + znacznik_cena.ToString();
+                zapytanie = zapytanie + "', ZN_CENA = '" + znacznik_cena.ToString();
             }
             // Unlike the quantity update, this one skips rows with ID_TW <= 0, so their price is
             // never changed.
-            buyg = buyg + "' where (NR_POZ = " + nr_poz.ToString() + ") and (ID_TW > 0) and (ID_R = " + identyfikator_rachunku.ToString() + ")";
-            fun.mbdms(buyg);
+            zapytanie = zapytanie + "' where (NR_POZ = " + nr_poz.ToString() + ") and (ID_TW > 0) and (ID_R = " + identyfikator_rachunku.ToString() + ")";
+            fun.mbdms(zapytanie);
         }
 
         /// <summary>
@@ -294,13 +294,13 @@ namespace CyvoNo
 
             //----------
 
-            string buyg = "update POZRACH";
-            buyg = buyg + " set WART_JN = '" + Klasy.GetWart_JN().ToString().Replace(',', '.');
-            buyg = buyg + "', WART_NU = '" + Klasy.GetWart_NU().ToString().Replace(',', '.');
-            buyg = buyg + "', WART_BU = '" + Klasy.GetWart_BU().ToString().Replace(',', '.');
-            buyg = buyg + "', WART_VU = '" + Klasy.GetWart_VU().ToString().Replace(',', '.');
-            buyg = buyg + "' where (NR_POZ = " + nr_poz.ToString() + ") and (ID_TW > 0) and (ID_R = " + identyfikator_rachunku.ToString() + ")";
-            fun.mbdms(buyg);
+            string zapytanie = "update POZRACH";
+            zapytanie = zapytanie + " set WART_JN = '" + Klasy.GetWart_JN().ToString().Replace(',', '.');
+            zapytanie = zapytanie + "', WART_NU = '" + Klasy.GetWart_NU().ToString().Replace(',', '.');
+            zapytanie = zapytanie + "', WART_BU = '" + Klasy.GetWart_BU().ToString().Replace(',', '.');
+            zapytanie = zapytanie + "', WART_VU = '" + Klasy.GetWart_VU().ToString().Replace(',', '.');
+            zapytanie = zapytanie + "' where (NR_POZ = " + nr_poz.ToString() + ") and (ID_TW > 0) and (ID_R = " + identyfikator_rachunku.ToString() + ")";
+            fun.mbdms(zapytanie);
         }
 
         /// <summary>
@@ -309,24 +309,24 @@ namespace CyvoNo
         /// </summary>
         static public void KopiujBazaRach(long identyfikator_rachunku)
         {
-            string buyg = "insert into TEMP_01";
-            buyg = buyg + " (NR_POZ, NR_POZ_KOR, ID_TW, ILOSC, ILOSC_POP, WART_JN, KOD_VAT, WART_JB, WART_JB_POP, VAT_P, UPUST_P, WART_NU, WART_BU, WART_VU, UWAGI_POZ, UPUST_KW, ZN_WAGA, ZN_CENA, PRIORYTET)";
-            buyg = buyg + " select NR_POZ, NR_POZ_KOR, ID_TW, ILOSC, ILOSC_POP, WART_JN, KOD_VAT, WART_JB, WART_JB_POP, VAT_P, UPUST_P, WART_NU, WART_BU, WART_VU, UWAGI_POZ, UPUST_KW, ZN_WAGA, ZN_CENA, PRIORYTET";
-            buyg = buyg + " from POZRACH where ID_R = " + identyfikator_rachunku.ToString();
-            fun.mbdms(buyg);
+            string zapytanie = "insert into TEMP_01";
+            zapytanie = zapytanie + " (NR_POZ, NR_POZ_KOR, ID_TW, ILOSC, ILOSC_POP, WART_JN, KOD_VAT, WART_JB, WART_JB_POP, VAT_P, UPUST_P, WART_NU, WART_BU, WART_VU, UWAGI_POZ, UPUST_KW, ZN_WAGA, ZN_CENA, PRIORYTET)";
+            zapytanie = zapytanie + " select NR_POZ, NR_POZ_KOR, ID_TW, ILOSC, ILOSC_POP, WART_JN, KOD_VAT, WART_JB, WART_JB_POP, VAT_P, UPUST_P, WART_NU, WART_BU, WART_VU, UWAGI_POZ, UPUST_KW, ZN_WAGA, ZN_CENA, PRIORYTET";
+            zapytanie = zapytanie + " from POZRACH where ID_R = " + identyfikator_rachunku.ToString();
+            fun.mbdms(zapytanie);
         }
 
         static public void KopiujRachBaza(long identyfikator_rachunku, string co) {
-            string buyg = "insert into POZRACH";
-            buyg = buyg + " (ID_R,NR_POZ, NR_POZ_KOR, ID_TW, ILOSC, ILOSC_POP, WART_JN, KOD_VAT, WART_JB, WART_JB_POP, VAT_P, UPUST_P, WART_NU, WART_BU, WART_VU, UWAGI_POZ, UPUST_KW, ZN_WAGA, ZN_CENA, PRIORYTET)";
-            buyg = buyg + " select '" + identyfikator_rachunku.ToString() + "', NR_POZ, NR_POZ_KOR, ID_TW, ILOSC, ILOSC_POP, WART_JN, KOD_VAT, WART_JB, WART_JB_POP, VAT_P, UPUST_P, WART_NU, WART_BU, WART_VU, UWAGI_POZ, UPUST_KW, ZN_WAGA, ZN_CENA, PRIORYTET";
-            buyg = buyg + " from TEMP_01";
+            string zapytanie = "insert into POZRACH";
+            zapytanie = zapytanie + " (ID_R,NR_POZ, NR_POZ_KOR, ID_TW, ILOSC, ILOSC_POP, WART_JN, KOD_VAT, WART_JB, WART_JB_POP, VAT_P, UPUST_P, WART_NU, WART_BU, WART_VU, UWAGI_POZ, UPUST_KW, ZN_WAGA, ZN_CENA, PRIORYTET)";
+            zapytanie = zapytanie + " select '" + identyfikator_rachunku.ToString() + "', NR_POZ, NR_POZ_KOR, ID_TW, ILOSC, ILOSC_POP, WART_JN, KOD_VAT, WART_JB, WART_JB_POP, VAT_P, UPUST_P, WART_NU, WART_BU, WART_VU, UWAGI_POZ, UPUST_KW, ZN_WAGA, ZN_CENA, PRIORYTET";
+            zapytanie = zapytanie + " from TEMP_01";
             // Only "0" and "1" filter on STR; any other value copies every TEMP_01 row back under
             // the given bill.
             if (co == "0" || co == "1") {
-                buyg = buyg + " where STR = '" + co + "'";
+                zapytanie = zapytanie + " where STR = '" + co + "'";
             }
-            fun.mbdms(buyg);
+            fun.mbdms(zapytanie);
         }
 
         /// <summary>
@@ -356,18 +356,18 @@ namespace CyvoNo
         /// KOMP. Both checks can be false when no open bill exists.
         /// </summary>
         static public bool CzyToNaszRach(int identyfikator_stolika, int poz_st) {
-            bool netadnas;
+            bool nasz;
             FbCommand mySQL_Command = glob.bazafb.CreateCommand();
             mySQL_Command.CommandText = "select ID_RACH from RACHUNKI" +
                                         " where (ID_ST = " + identyfikator_stolika.ToString() + ") and (POZ_ST = " + poz_st.ToString() + ") and (KOMP = @komp) and (ROZLICZ = 0) and (ARCH = 0)";
             mySQL_Command.Parameters.AddWithValue("@komp", Sesja.GetKomp() ?? "");
             FbDataReader myReader = mySQL_Command.ExecuteReader();
-            netadnas = myReader.Read();
+            nasz = myReader.Read();
 
             myReader.Dispose();
             mySQL_Command.Dispose();
 
-            return netadnas;
+            return nasz;
 
         }
     }

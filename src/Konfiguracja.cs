@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlServerCe;
-using CyvoNo;
 
 
 namespace CyvoNo
@@ -27,10 +26,10 @@ namespace CyvoNo
             // created. A stored 1 means true and any other value means false.
             fun.q1ms("select HOTEL, WIFI_ON, POWROT_DO_ZAMOW, SALE_STOLY from USTAWIENIA");
             glob.rekordyms1.Read();
-            pr_hotel            = (glob.rekordyms1.GetInt32(0) == 1) ? true : false;
-            wifi_zawsze_on      = (glob.rekordyms1.GetInt32(1) == 1) ? true : false;
-            powrot_do_zamow     = (glob.rekordyms1.GetInt32(2) == 1) ? true : false;
-            sale_stoly          = (glob.rekordyms1.GetInt32(3) == 1) ? true : false;
+            pr_hotel            = glob.rekordyms1.GetInt32(0) == 1;
+            wifi_zawsze_on      = glob.rekordyms1.GetInt32(1) == 1;
+            powrot_do_zamow     = glob.rekordyms1.GetInt32(2) == 1;
+            sale_stoly          = glob.rekordyms1.GetInt32(3) == 1;
             glob.rekordyms1.Close();
         }
 
@@ -39,7 +38,7 @@ namespace CyvoNo
         {
             // The update runs inside a transaction on the shared connection, so the four columns
             // change together.
-            SqlCeTransaction transakcja = (SqlCeTransaction)glob.bazams.BeginTransaction();
+            SqlCeTransaction transakcja = glob.bazams.BeginTransaction();
 
             SqlCeCommand polecenie = glob.bazams.CreateCommand();
             polecenie.Transaction = transakcja;

@@ -8,7 +8,7 @@ namespace CyvoNo
     /// </summary>
     public class Uprawnienia
     {
-        // Bloakda operacji
+        // Blokada operacji
         public static int usuwanie_dowolnego;
         public static int zmiana_priorytetow;
 

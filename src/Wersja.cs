@@ -206,8 +206,7 @@ namespace CyvoNo
             {
                 fun.q1ms("select VER_BASE from PROGRAM");
                 glob.rekordyms1.Read();
-                string verma;
-                verma = glob.rekordyms1.GetString(0);
+                string wersja_bazy = glob.rekordyms1.GetString(0);
                 glob.rekordyms1.Close();
 
                 if (wynik == 1) Mess.DoInformation("Uaktualniono lokalną bazę danych !");
@@ -216,20 +215,20 @@ namespace CyvoNo
                 // them in the block at the end.
                 fun.q1ms("select DANE_AKTUALNE, NOWA_BAZA from PROGRAM");
                 glob.rekordyms1.Read();
-                dane_aktualne = (glob.rekordyms1.GetInt32(0) == 1) ? true : false;
-                nowa_baza = (glob.rekordyms1.GetInt32(1) == 1) ? true : false;
+                dane_aktualne = glob.rekordyms1.GetInt32(0) == 1;
+                nowa_baza = glob.rekordyms1.GetInt32(1) == 1;
                 glob.rekordyms1.Close();
 
                 // string.Compare is a text comparison, not a numeric one. For example, "1.2"
                 // compares greater than "1.19" because the character '2' is greater than '1'.
                 // Version strings must keep the same digit layout for the order to hold.
-                if (string.Compare(verma, nr_wersji_bazy) < 0)
+                if (string.Compare(wersja_bazy, nr_wersji_bazy) < 0)
                 {
                     Mess.DoWarning("Wersja bazy danych bonownika jest starsza niż używana aplikacja ! Zamknij aplikację, usuń plik bazy danych bonownika, a następnie ponownie uruchom program SOGA mobile i pobierz ustawienia !");
                     wynik = -1;
                 }
 
-                if (string.Compare(verma, nr_wersji_bazy) > 0)
+                if (string.Compare(wersja_bazy, nr_wersji_bazy) > 0)
                 {
                     Mess.DoWarning("Wersja bazy danych bonownika jest nowsza niż używana aplikacja ! Zamknij aplikację i zainstaluj jej nowszą wersję !");
                     wynik = -1;

@@ -7,10 +7,10 @@ namespace CyvoNo
     public static class fun
     {
         // zaokrąglanie do grosza
-        public static decimal zaokr2(decimal max8)
+        public static decimal zaokr2(decimal wartosc)
         {
             double fl;
-            var doub = Convert.ToDouble(max8);
+            var doub = Convert.ToDouble(wartosc);
             // zaokrąglenie do grosza
             doub = 100 * doub;
             if (doub > 0)
@@ -77,28 +77,28 @@ namespace CyvoNo
         }
 
         // zapytanie do SQLCE
-        public static void q1ms(string zapytanie1)
+        public static void q1ms(string zapytanie)
         {
             var r = glob.bazams.CreateCommand();
-            r.CommandText = zapytanie1;
+            r.CommandText = zapytanie;
             glob.rekordyms1 = r.ExecuteReader();
             r.Dispose();
         }
 
         // zapytanie do SQLCE
-        public static void q2ms(string zapytanie2)
+        public static void q2ms(string zapytanie)
         {
             var r = glob.bazams.CreateCommand();
-            r.CommandText = zapytanie2;
+            r.CommandText = zapytanie;
             glob.rekordyms2 = r.ExecuteReader();
             r.Dispose();
         }
 
         // zapytanie do Firebird
-        public static void q1fb(string zapytanie3)
+        public static void q1fb(string zapytanie)
         {
             var r = glob.bazafb.CreateCommand();
-            r.CommandText = zapytanie3;
+            r.CommandText = zapytanie;
             glob.rekordyfb = r.ExecuteReader();
         }
 
