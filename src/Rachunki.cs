@@ -460,7 +460,7 @@ namespace CyvoNo
 					Mess.DoWarning("Nie ma takiego stolika !");
 					return;
 				}
-				glob.stolik_akt = (int)((System.Int32)(glob.rekordyms1["ID_ST"]));
+				glob.stolik_akt = ((System.Int32)(glob.rekordyms1["ID_ST"]));
 				//
 				// wyliczenie kolejności rachunku na stoliku
 				glob.poz_st_akt = Bills.WyznaczNrRachNaStoliku(glob.stolik_akt);
@@ -499,12 +499,12 @@ namespace CyvoNo
 				// With no row focused, FocusedItem is null. The exception this raises, like a bad
 				// conversion, is caught below and reported as "no bill selected". A bill in state
 				// "/" cannot be reopened until its split is sent.
-				if (listView1.FocusedItem.SubItems[3].Text.ToString() != "/")
+				if (listView1.FocusedItem.SubItems[3].Text != "/")
 				{
-					glob.rachunek_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text.ToString());
-					glob.nr_stolika_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[5].Text.ToString());
-					glob.poz_st_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[7].Text.ToString());
-					glob.probny = Convert.ToInt32(listView1.FocusedItem.SubItems[8].Text.ToString());
+					glob.rachunek_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text);
+					glob.nr_stolika_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[5].Text);
+					glob.poz_st_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[7].Text);
+					glob.probny = Convert.ToInt32(listView1.FocusedItem.SubItems[8].Text);
 					//
 					if (glob.probny == 0 || (glob.probny > 0 && Uprawnienia.zm_po_druk_rach_prob == 1))
 					{
@@ -576,81 +576,55 @@ namespace CyvoNo
 			while (glob.rekordyms1.Read())
 			{
 				string[] T_dane_tabeli = new string[9];
-				string s4;
-				int wys;
-				wys = ((System.Int32)(glob.rekordyms1["WYS"]));
-				s4 = Convert.ToString(wys);
+				string stan = Convert.ToString((System.Int32)(glob.rekordyms1["WYS"]));
 				// WYS is the send state of the bill. 1 is shown as "#", 2 and 5 as "##", 3 and 6
 				// as "!!!", and 4 (split or merge waiting to be sent) as "/". Any other value
 				// gives "". Settle, split and merge test for "", and delete tests for "!!!".
-				if (s4 == "1")
+				if (stan == "1")
 				{
-					s4 = "#";
+					stan = "#";
 				}
-				else if (s4 == "2" || s4 == "5")
+				else if (stan == "2" || stan == "5")
 				{
-					s4 = "##";
+					stan = "##";
 				}
-				else if (s4 == "3" || s4 == "6")
+				else if (stan == "3" || stan == "6")
 				{
-					s4 = "!!!";
+					stan = "!!!";
 				}
-				else if (s4 == "4")
+				else if (stan == "4")
 				{
-					s4 = "/";
+					stan = "/";
 				}
 				else
 				{
-					s4 = "";
+					stan = "";
 				}
-				T_dane_tabeli[3] = s4;
+				T_dane_tabeli[3] = stan;
 				//
-				int nrst;
-				nrst = ((System.Int32)(glob.rekordyms1["NR_ST"]));
-				int pozst;
-				pozst = ((System.Int32)(glob.rekordyms1["POZ_ST"]));
 				// A label looks like "12 (1)", which is table 12, first bill on it, with "/name"
 				// appended when the table has a name.
-				string s1 = Convert.ToString(nrst) + " (" + Convert.ToString(pozst) + ")";
+				string stolik = Convert.ToString((System.Int32)(glob.rekordyms1["NR_ST"])) + " (" + Convert.ToString((System.Int32)(glob.rekordyms1["POZ_ST"])) + ")";
 				if (((string)(glob.rekordyms1["NAZWA_ST"])) != "")
 				{
-					s1 = s1 + "/" + ((string)(glob.rekordyms1["NAZWA_ST"]));
+					stolik = stolik + "/" + ((string)(glob.rekordyms1["NAZWA_ST"]));
 				}
-				T_dane_tabeli[0] = s1;
-				s4 = "";
-				decimal wartbu;
-				wartbu = ((System.Decimal)(glob.rekordyms1["WART_BU"]));
+				T_dane_tabeli[0] = stolik;
 				// The sum is written with the device's number format, for example "123,45". It is
 				// shown only and never parsed back.
-				s4 = Convert.ToString(wartbu);
-				T_dane_tabeli[2] = s4;
+				T_dane_tabeli[2] = Convert.ToString((System.Decimal)(glob.rekordyms1["WART_BU"]));
 				//
 				// identyfikator rachunku
-				int id_r;
-				id_r = ((System.Int32)(glob.rekordyms1["ID_R"]));
-				s4 = Convert.ToString(id_r);
-				T_dane_tabeli[4] = s4;
+				T_dane_tabeli[4] = Convert.ToString((System.Int32)(glob.rekordyms1["ID_R"]));
 				// nr stolika
-				int nr_st;
-				nr_st = ((System.Int32)(glob.rekordyms1["NR_ST"]));
-				s4 = Convert.ToString(nr_st);
-				T_dane_tabeli[5] = s4;
+				T_dane_tabeli[5] = Convert.ToString((System.Int32)(glob.rekordyms1["NR_ST"]));
 				// identyfikator stolika
-				int id_st;
-				id_st = ((System.Int32)(glob.rekordyms1["ID_ST"]));
-				s4 = Convert.ToString(id_st);
-				T_dane_tabeli[6] = s4;
+				T_dane_tabeli[6] = Convert.ToString((System.Int32)(glob.rekordyms1["ID_ST"]));
 				//
 				// nr rachunku
-				int poz_st;
-				poz_st = ((System.Int32)(glob.rekordyms1["POZ_ST"]));
-				s4 = Convert.ToString(poz_st);
-				T_dane_tabeli[7] = s4;
+				T_dane_tabeli[7] = Convert.ToString((System.Int32)(glob.rekordyms1["POZ_ST"]));
 				// probny
-				int probny;
-				probny = ((System.Int32)(glob.rekordyms1["PROBNY"]));
-				s4 = Convert.ToString(probny);
-				T_dane_tabeli[8] = s4;
+				T_dane_tabeli[8] = Convert.ToString((System.Int32)(glob.rekordyms1["PROBNY"]));
 				//
 				T_dane_tabeli[1] = "-";
 				//
@@ -903,7 +877,7 @@ namespace CyvoNo
 			try
 			{
 				// bez rachunków z niewycenionymi pozycjami na wadze lub z cenami dnia
-				int id_r_wybr = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text.ToString());
+				int id_r_wybr = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text);
 				string s1 = "select COUNT(*) from POZRACH where ((ZN_WAGA = 2) or (ZN_CENA = 2)) and (ID_R = " + id_r_wybr.ToString() + ")";
 				fun.q1ms(s1);
 				glob.rekordyms1.Read();
@@ -912,27 +886,27 @@ namespace CyvoNo
 					// Settlement is allowed only when nothing is waiting to be sent. States "#"
 					// and "##" ask for a send first, and "!!!" is refused. For "/", no message is
 					// shown.
-					if (listView1.FocusedItem.SubItems[3].Text.ToString() == "")
+					if (listView1.FocusedItem.SubItems[3].Text == "")
 					{
-						glob.rachunek_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text.ToString());
-						glob.nr_stolika_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[5].Text.ToString());
-						glob.stolik_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[6].Text.ToString());
-						glob.poz_st_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[7].Text.ToString());
-						glob.probny = Convert.ToInt32(listView1.FocusedItem.SubItems[8].Text.ToString());
+						glob.rachunek_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text);
+						glob.nr_stolika_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[5].Text);
+						glob.stolik_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[6].Text);
+						glob.poz_st_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[7].Text);
+						glob.probny = Convert.ToInt32(listView1.FocusedItem.SubItems[8].Text);
 						Rozliczenie roz = new Rozliczenie();
 						roz.label1.Text = "Stolik nr " + glob.nr_stolika_akt.ToString() + " (" + glob.poz_st_akt.ToString() + ")";
-						roz.label3.Text = listView1.FocusedItem.SubItems[2].Text.ToString();
+						roz.label3.Text = listView1.FocusedItem.SubItems[2].Text;
 						roz.ShowDialog();
 						roz.Dispose();
 						filtrow_rach();
 					}
 					else
 					{
-						if (listView1.FocusedItem.SubItems[3].Text.ToString() == "#" || listView1.FocusedItem.SubItems[3].Text.ToString() == "##")
+						if (listView1.FocusedItem.SubItems[3].Text == "#" || listView1.FocusedItem.SubItems[3].Text == "##")
 						{
 							Mess.DoWarning("Najpierw musisz wysłać zamówienie !");
 						}
-						if (listView1.FocusedItem.SubItems[3].Text.ToString() == "!!!")
+						if (listView1.FocusedItem.SubItems[3].Text == "!!!")
 						{
 							Mess.DoWarning("Tego rachunku nie można rozliczyć !");
 						}
@@ -955,9 +929,9 @@ namespace CyvoNo
 			{
 				// Manual delete is offered only for bills the server refused ("!!!"). The bill id
 				// is kept in glob.rachunek_akt until the confirmation panel is answered.
-				if (listView1.FocusedItem.SubItems[3].Text.ToString() == "!!!")
+				if (listView1.FocusedItem.SubItems[3].Text == "!!!")
 				{
-					glob.rachunek_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text.ToString());
+					glob.rachunek_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text);
 					panel2.Visible = true;
 					Refresh();
 				}
@@ -994,13 +968,13 @@ namespace CyvoNo
 				return;
 			}
 			//
-			if (listView1.FocusedItem.SubItems[3].Text.ToString() == "")
+			if (listView1.FocusedItem.SubItems[3].Text == "")
 			{
 				//
-				glob.rachunek_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text.ToString());
-				glob.nr_stolika_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[5].Text.ToString());
-				glob.stolik_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[6].Text.ToString());
-				glob.probny = Convert.ToInt32(listView1.FocusedItem.SubItems[8].Text.ToString());
+				glob.rachunek_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text);
+				glob.nr_stolika_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[5].Text);
+				glob.stolik_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[6].Text);
+				glob.probny = Convert.ToInt32(listView1.FocusedItem.SubItems[8].Text);
 				//
 				if (glob.probny == 0 || (glob.probny > 0 && Uprawnienia.dziel_po_druk_rach_prob == 1))
 				{
@@ -1030,16 +1004,16 @@ namespace CyvoNo
 				Mess.DoWarning("Musisz wybrać rachunek !");
 				return;
 			}
-			if (listView1.FocusedItem.SubItems[3].Text.ToString() == "")
+			if (listView1.FocusedItem.SubItems[3].Text == "")
 			{
-				glob.probny = Convert.ToInt32(listView1.FocusedItem.SubItems[8].Text.ToString());
+				glob.probny = Convert.ToInt32(listView1.FocusedItem.SubItems[8].Text);
 				if (glob.probny == 0 || (glob.probny > 0 && Uprawnienia.lacz_po_druk_rach_prob == 1))
 				{
 					buttonNowy.Enabled = false;
 					buttonKontynuuj.Enabled = false;
 					buttonRozlicz.Enabled = false;
 					listView1.ContextMenu = null;
-					glob.idrach1 = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text.ToString());
+					glob.idrach1 = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text);
 					panelPolaczenie.Visible = true;
 				}
 				else
@@ -1070,9 +1044,9 @@ namespace CyvoNo
 			// leaves merge mode.
 			if(glob.idrach1 > 0 && panelPolaczenie.Visible == true)
 			{
-				if (listView1.FocusedItem.SubItems[3].Text.ToString() == "")
+				if (listView1.FocusedItem.SubItems[3].Text == "")
 				{
-					glob.idrach2 = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text.ToString());
+					glob.idrach2 = Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text);
 					if (glob.idrach1 != glob.idrach2)
 					{
 						// łączymy

@@ -295,8 +295,8 @@ namespace CyvoNo
                 }
                 if (ilosc.Substring(ilosc.Length - 1, 1) == ",") { ilosc = ilosc.Substring(0, ilosc.Length - 1); }
                 ilosc = ilosc + "x";
-                string[] poz1 = { glob.rekordyms1.GetInt32(0) + "", glob.rekordyms1.GetString(1), ilosc, glob.rekordyms1.GetDecimal(3) + "" };
-                ListViewItem listViewItem1 = new ListViewItem(poz1);
+                string[] pozycja = { glob.rekordyms1.GetInt32(0) + "", glob.rekordyms1.GetString(1), ilosc, glob.rekordyms1.GetDecimal(3) + "" };
+                ListViewItem listViewItem1 = new ListViewItem(pozycja);
                 // A line is shown in red when either its weight flag or its price flag equals 2.
                 if (glob.rekordyms1.GetInt32(4) == 2 || glob.rekordyms1.GetInt32(5) == 2)
                 {
@@ -315,8 +315,8 @@ namespace CyvoNo
                 {
                     // The " * " prefix is three characters long, and the delete handler strips
                     // exactly three characters before matching the note text.
-                    string [] uwagi1={"" , " * "+glob.rekordyms2.GetString(0), "" ,"" ,glob.rekordyms2.GetInt32(1)+ ""};
-                    listView1.Items.Add(new ListViewItem(uwagi1));
+                    string [] uwaga={"" , " * "+glob.rekordyms2.GetString(0), "" ,"" ,glob.rekordyms2.GetInt32(1)+ ""};
+                    listView1.Items.Add(new ListViewItem(uwaga));
                 }
                 glob.rekordyms2.Dispose();
             }
@@ -330,13 +330,13 @@ namespace CyvoNo
                 int nr_poz;
                 try
                 {
-                    nr_poz = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text.ToString());
+                    nr_poz = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text);
                 }
                 catch
                 {
                     nr_poz = 0;
                 }
-                string uwa;
+                string uwaga;
                 if(nr_poz>0){
                     fun.q1ms("select ILOSC_POP from POZRACH where (NR_POZ = " + nr_poz + ") and (ID_R = " + glob.rachunek_akt + ")");
                     glob.rekordyms1.Read();
@@ -363,11 +363,11 @@ namespace CyvoNo
 
                 if (nr_poz == 0)
                 {
-                    uwa = (listView1.FocusedItem.SubItems[1].Text.ToString());
-                    uwa = uwa.Substring(3, uwa.Length - 3);
+                    uwaga = listView1.FocusedItem.SubItems[1].Text;
+                    uwaga = uwaga.Substring(3, uwaga.Length - 3);
                     // The note is matched by its text, NR_POZ_KOR and bill. Identical notes on the
                     // same line are therefore all removed together.
-                    fun.mbdms("delete from POZRACH where (UWAGI_POZ = '" + uwa.Replace("'", "''") + "') and (NR_POZ_KOR = " + Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text.ToString()) + ") and (ID_R = " + glob.rachunek_akt + ")");
+                    fun.mbdms("delete from POZRACH where (UWAGI_POZ = '" + uwaga.Replace("'", "''") + "') and (NR_POZ_KOR = " + Convert.ToInt32(listView1.FocusedItem.SubItems[4].Text) + ") and (ID_R = " + glob.rachunek_akt + ")");
                 }
 
                 filtrow_zam();
@@ -383,8 +383,8 @@ namespace CyvoNo
            try
             {
                 int index = listView1.FocusedItem.Index;
-                int nr_poz = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text.ToString());
-                string ilosc_str = listView1.FocusedItem.SubItems[2].Text.ToString();
+                int nr_poz = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text);
+                string ilosc_str = listView1.FocusedItem.SubItems[2].Text;
                 // The quantity is read from the displayed text, so the trailing "x" is cut off
                 // first.
                 decimal ilosc = Convert.ToDecimal(ilosc_str.Substring(0, ilosc_str.Length - 1));
@@ -392,7 +392,7 @@ namespace CyvoNo
                 fun.q1ms("select ILOSC_POP from POZRACH where (NR_POZ = " + nr_poz + ") and (ID_R = " + glob.rachunek_akt + ")");
                 decimal ilosc_pop = 0;
                 if (glob.rekordyms1.Read())
-                    ilosc_pop = Convert.ToDecimal(glob.rekordyms1.GetDecimal(0));
+                    ilosc_pop = glob.rekordyms1.GetDecimal(0);
                 // With the before-order right, a decrease is clamped so the quantity never drops
                 // below ILOSC_POP.
                 if ((Uprawnienia.usuwanie_przed_zam == 1) && (ilosc_pop > ilosc))
@@ -428,8 +428,8 @@ namespace CyvoNo
             try
             {
                 int index = listView1.FocusedItem.Index;
-                int nr_poz = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text.ToString());
-                string ilosc_str = listView1.FocusedItem.SubItems[2].Text.ToString();
+                int nr_poz = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text);
+                string ilosc_str = listView1.FocusedItem.SubItems[2].Text;
                 decimal ilosc = Convert.ToDecimal(ilosc_str.Substring(0, ilosc_str.Length - 1));
                 ilosc++;
                 Bills.ZmianaIlosciNaPozycji(glob.rachunek_akt, nr_poz, ilosc, true);
@@ -450,7 +450,7 @@ namespace CyvoNo
             try
             {
                int index = listView1.FocusedItem.Index;
-               int nr_poz = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text.ToString());
+               int nr_poz = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text);
                 fun.q1ms("select ZN_WAGA, VAT_P, UPUST_P, WART_JB from POZRACH where (NR_POZ = " + nr_poz + ") and (ID_R = " + glob.rachunek_akt + ")");
                 glob.rekordyms1.Read();
                 // Weight or quantity can be edited when the line's ZN_WAGA is 1 or 2, or when the
@@ -460,9 +460,9 @@ namespace CyvoNo
                     Rabil okno = new Rabil();
                     okno.Text = "Ilosc";
                     okno.label1.Text = "Podaj wagę / ilość";
-                    string wazw = listView1.FocusedItem.SubItems[2].Text.ToString();
-                    wazw = wazw.Substring(0, wazw.Length - 1);
-                    okno.textBox1.Text = wazw;
+                    string ilosc_str = listView1.FocusedItem.SubItems[2].Text;
+                    ilosc_str = ilosc_str.Substring(0, ilosc_str.Length - 1);
+                    okno.textBox1.Text = ilosc_str;
                     okno.textBox1.SelectAll();
                     okno.textBox1.Focus();
                     if (okno.ShowDialog() == DialogResult.OK)
@@ -496,7 +496,7 @@ namespace CyvoNo
             try
             {
                 int index = listView1.FocusedItem.Index;
-                int nr_poz = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text.ToString());
+                int nr_poz = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text);
                 fun.q1ms("select ZN_CENA,VAT_P,UPUST_P,ILOSC,WART_JB from POZRACH where (NR_POZ = " + nr_poz + ") and (ID_R = " + glob.rachunek_akt + ")");
                 glob.rekordyms1.Read();
                 if ((glob.rekordyms1.GetInt32(0) == 1) || (glob.rekordyms1.GetInt32(0) == 2) || (Uprawnienia.zmiana_ceny == 1))
@@ -540,7 +540,7 @@ namespace CyvoNo
                 int index = listView1.FocusedItem.Index;
                 // The chosen line number is passed to Komentarze through glob.nr_poz_akt. With no
                 // row focused, the catch shows the "select a line" warning.
-                glob.nr_poz_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text.ToString());
+                glob.nr_poz_akt = Convert.ToInt32(listView1.FocusedItem.SubItems[0].Text);
                 Komentarze okno = new Komentarze();
                 if (okno.ShowDialog() == DialogResult.OK)
                 {
