@@ -40,7 +40,6 @@ namespace CyvoNo
         private Label[] arrLabel;
 		
 		#region DISPOSE
-		///<summary> Dispose <param name='disposing'>disposing</param></summary>
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing && (components != null) )
@@ -280,7 +279,6 @@ namespace CyvoNo
         }
         private System.Windows.Forms.MainMenu mainMenu1;
 		#region KONSTRUKTOR
-        ///<summary> Podzial </summary>
 		public Podzial()
 		{
 			InitializeComponent();
@@ -305,7 +303,6 @@ namespace CyvoNo
             filtrow_podz(1);
 		}
         #endregion        		
-		///<summary> filtrow_podz <param name='str'>str</param></summary>
 		public void filtrow_podz(int str){
             string s = str.ToString();
             
@@ -316,21 +313,21 @@ namespace CyvoNo
             fun.q1ms(polecenie);
 				        
             while(glob.rekordyms1.Read()){
-                string temp;
+                string ilosc;
                 // Quantity text loses trailing zeros and then a trailing comma, e.g. 2,500 becomes
                 // 2,5x and 1,00 becomes 1x. The loop assumes a comma decimal separator; a quantity
                 // of 0 with no fraction would trim to an empty string and fail on Substring.
-                temp = glob.rekordyms1.GetDecimal(2).ToString();
-                while(temp.Substring(temp.Length-1,1) == "0"){
-                    temp = temp.Substring(0,temp.Length-1);
+                ilosc = glob.rekordyms1.GetDecimal(2).ToString();
+                while(ilosc.Substring(ilosc.Length-1,1) == "0"){
+                    ilosc = ilosc.Substring(0,ilosc.Length-1);
                 }
-                if(temp.Substring(temp.Length-1,1) == ","){
-                    temp = temp.Substring(0,temp.Length-1);                
+                if(ilosc.Substring(ilosc.Length-1,1) == ","){
+                    ilosc = ilosc.Substring(0,ilosc.Length-1);                
                 }
-                temp = temp + "x";
+                ilosc = ilosc + "x";
                 arrListView[str].Items.Add(new ListViewItem(new string[] {glob.rekordyms1.GetInt32(0).ToString(),
                                                   glob.rekordyms1.GetString(1),
-                                                  temp,
+                                                  ilosc,
                                                   glob.rekordyms1.GetDecimal(3).ToString()}));
             }
                         					
@@ -344,12 +341,10 @@ namespace CyvoNo
         		arrLabel[str].Text = "0,00";
         	}						
 		}
-        ///<summary> buttonAnuluj_Click <param name='sender'>sender</param><param name='e'>e</param></summary>
 		private void buttonAnuluj_Click(object sender, EventArgs e)
 		{		
 			DialogResult = DialogResult.Cancel;
 		}
-        ///<summary> ilosc_pozycji <param name='strona'>strona</param><returns>System.Int32</returns></summary>
 		public int ilosc_pozycji(string strona){
 			// Quotes are doubled because the side value is built straight into the SQL text.
 			string bezpStrona = strona == null ? "" : strona.Replace("'", "''");
@@ -358,10 +353,8 @@ namespace CyvoNo
 			string polecenie = "select COUNT(*) from TEMP_01 where (NR_POZ > 0) and (ID_TW > 0) and (STR = '"+bezpStrona+"')";
 			fun.q1ms(polecenie);
             glob.rekordyms1.Read();
-            int y = glob.rekordyms1.GetInt32(0);
-            return y;
+            return glob.rekordyms1.GetInt32(0);
         }
-        ///<summary> buttonAll1To2_Click <param name='sender'>sender</param><param name='e'>e</param></summary>
         private void buttonAll1To2_Click(object sender, EventArgs e)
         {
             MoveAll(0, 1);
@@ -379,18 +372,17 @@ namespace CyvoNo
         {
             try
             {
-                int IloscNaPoczX = ilosc_pozycji(source.ToString());
-                int IloscNaKoniuY = ilosc_pozycji(dest.ToString());
+                int IloscNaStronieDocelowej = ilosc_pozycji(dest.ToString());
 
-                int indexY = IloscNaKoniuY + 1;
+                int NoweMiejsce = IloscNaStronieDocelowej + 1;
 
                 // Reads the position from the first column of the focused row; with no focused row
                 // the exception is swallowed and nothing changes.
-                int zrodloId = Convert.ToInt32(arrListView[source].FocusedItem.SubItems[0].Text.ToString());
+                int zrodloId = Convert.ToInt32(arrListView[source].FocusedItem.SubItems[0].Text);
 
                 // The row must be moved before renumbering; otherwise the shift by one would also
                 // hit the row being moved.
-                fun.mbdms("update TEMP_01 set STR = '" + dest + "', NR_POZ = " + indexY + " where (NR_POZ = " + zrodloId + ") and (STR = '" + source + "')");
+                fun.mbdms("update TEMP_01 set STR = '" + dest + "', NR_POZ = " + NoweMiejsce + " where (NR_POZ = " + zrodloId + ") and (STR = '" + source + "')");
                 fun.mbdms("update TEMP_01 set NR_POZ = NR_POZ - 1 where (NR_POZ > " + zrodloId + ") and (STR = '" + source + "')");
 
                 filtrow_podz(source);
@@ -401,7 +393,6 @@ namespace CyvoNo
                 return;
             }
         }
-        ///<summary> button1To2_Click <param name='sender'>sender</param><param name='e'>e</param></summary>
         private void button1To2_Click(object sender, EventArgs e)
         {
             MovePart(0, 1);
@@ -421,14 +412,12 @@ namespace CyvoNo
         {
             try
             {
-                string i = "ROWNO";
-
-                int IloscNaPoczX = ilosc_pozycji(source.ToString());
+                string tryb = "ROWNO";
 
                 string polecenie;
-                int IloscNaKoniuY = ilosc_pozycji(dest.ToString());
+                int IloscNaStronieDocelowej = ilosc_pozycji(dest.ToString());
                 int zrodloId;
-                zrodloId = Convert.ToInt32(arrListView[source].FocusedItem.SubItems[0].Text.ToString());
+                zrodloId = Convert.ToInt32(arrListView[source].FocusedItem.SubItems[0].Text);
 
                 polecenie = "select TW.ZN_WAGA, T01.ILOSC, T01.POM from TEMP_01 T01 inner join TOWARY TW";
                 polecenie = polecenie + " on T01.ID_TW = TW.ID_TW where (T01.NR_POZ = " + zrodloId + ") and (T01.STR = '" + source + "')";
@@ -444,26 +433,26 @@ namespace CyvoNo
                 // tables unchanged.
                 while ((przenieslem > ILOSC || przenieslem <= 0) && !blad)
                 {
-                    Rabil myNewForm = new Rabil();
-                    myNewForm.label1.Text = "Ilość do przeniesienia";
+                    Rabil okno = new Rabil();
+                    okno.label1.Text = "Ilość do przeniesienia";
                     // Weighed goods or fractional quantities default to the full amount; other
                     // items default to 1.
                     if (ZNAWAGA == 1 || ILOSC < 1)
                     {
-                        myNewForm.textBox1.Text = ILOSC.ToString();
+                        okno.textBox1.Text = ILOSC.ToString();
                     }
                     else
                     {
-                        myNewForm.textBox1.Text = "1";
+                        okno.textBox1.Text = "1";
                     }
-                    myNewForm.textBox1.SelectAll();
-                    myNewForm.textBox1.Focus();
-                    if (myNewForm.ShowDialog() == DialogResult.OK)
+                    okno.textBox1.SelectAll();
+                    okno.textBox1.Focus();
+                    if (okno.ShowDialog() == DialogResult.OK)
                     {
                         try
                         {
                             // Input that cannot be parsed counts as 0 and so is rejected.
-                            przenieslem = Convert.ToDecimal(myNewForm.textBox1.Text);
+                            przenieslem = Convert.ToDecimal(okno.textBox1.Text);
                         }
                         catch (Exception)
                         {
@@ -475,18 +464,18 @@ namespace CyvoNo
                         }
                         else if (przenieslem == ILOSC)
                         {
-                            i = "ROWNO";
+                            tryb = "ROWNO";
                         }
                         else
                         {
-                            i = "WIECEJ";
+                            tryb = "WIECEJ";
                         }
                     }
                     else
                     {
                         blad = true;
                     }
-                    myNewForm.Dispose();
+                    okno.Dispose();
                 }
 
                 if (!blad)
@@ -500,33 +489,33 @@ namespace CyvoNo
                     // added.
                     if (glob.rekordyms1.Read())
                     {
-                        decimal przeniesiono = glob.rekordyms1.GetDecimal(0);
-                        przeniesiono = przeniesiono + przenieslem;
+                        decimal nowaIlosc = glob.rekordyms1.GetDecimal(0);
+                        nowaIlosc = nowaIlosc + przenieslem;
                         Klasy.SetVat_P(glob.rekordyms1.GetDecimal(1));
                         Klasy.SetUpust(glob.rekordyms1.GetDecimal(2));
                         // Values come from the merged quantity, e.g. 2 already there plus 1 moved
                         // gives ILOSC 3 priced at WART_JB.
-                        Klasy.SetIlosc(Convert.ToDouble(przeniesiono));
+                        Klasy.SetIlosc(Convert.ToDouble(nowaIlosc));
                         Klasy.SetWart_JB(glob.rekordyms1.GetDecimal(3));
                         Klasy.Oblicz_Brutto();
 
                         polecenie = "update TEMP_01";
                         // Decimal commas become dots so SQL Server Compact reads the numbers.
-                        polecenie = polecenie + " set ILOSC = '" + (przeniesiono).ToString().Replace(',', '.') + "', WART_NU = '" + (Klasy.GetWart_NU()).ToString().Replace(',', '.') + "', WART_BU = '" + (Klasy.GetWart_BU()).ToString().Replace(',', '.') + "', WART_VU = '" + (Klasy.GetWart_VU()).ToString().Replace(',', '.') + "' where (POM = " + POMZ + ") and (ID_TW > 0) and (STR = '" + dest + "')";
+                        polecenie = polecenie + " set ILOSC = '" + nowaIlosc.ToString().Replace(',', '.') + "', WART_NU = '" + (Klasy.GetWart_NU()).ToString().Replace(',', '.') + "', WART_BU = '" + (Klasy.GetWart_BU()).ToString().Replace(',', '.') + "', WART_VU = '" + (Klasy.GetWart_VU()).ToString().Replace(',', '.') + "' where (POM = " + POMZ + ") and (ID_TW > 0) and (STR = '" + dest + "')";
                         fun.mbdms(polecenie);
                     }
                     else
                     {
                         // The new row goes after the last counted row on the destination side and
                         // keeps the source POM.
-                        int NoweMiejscePom = IloscNaKoniuY + 1;
+                        int NoweMiejsce = IloscNaStronieDocelowej + 1;
                         fun.q2ms("select NR_POZ, ID_TW, WART_JN, KOD_VAT, WART_JB, VAT_P, UPUST_P, UPUST_KW, UWAGI_POZ, ILOSC_POP, WART_JB_POP, POM, ZN_WAGA, ZN_CENA, PRIORYTET from TEMP_01 where (NR_POZ = " + zrodloId + ") and (STR = '" + source + "')");
                         while (glob.rekordyms2.Read())
                         {
 
                             polecenie = "insert into TEMP_01";
                             polecenie = polecenie + " (NR_POZ, NR_POZ_KOR, ID_TW, ILOSC, WART_JN, KOD_VAT, WART_JB, VAT_P, UPUST_P, UPUST_KW, WART_NU, WART_BU, WART_VU, UWAGI_POZ, STR, ILOSC_POP, WART_JB_POP, POM, ZN_WAGA, ZN_CENA, PRIORYTET)";
-                            polecenie = polecenie + " values('" + (NoweMiejscePom).ToString();
+                            polecenie = polecenie + " values('" + NoweMiejsce.ToString();
                             polecenie = polecenie + "','0";
                             polecenie = polecenie + "','" + (glob.rekordyms2.GetInt32(1)).ToString();
                             // Rows with ID_TW not above 0 get quantity 0.
@@ -567,30 +556,30 @@ namespace CyvoNo
                             fun.mbdms(polecenie);
                         }
                     }
-                    if (i == "ROWNO")
+                    if (tryb == "ROWNO")
                     {
                         // The row is deleted before later rows are shifted down, so numbering on
                         // the source side stays continuous.
                         fun.mbdms("delete from TEMP_01 where (NR_POZ = " + zrodloId + ") and (STR = '" + source + "')");
                         fun.mbdms("update TEMP_01 set NR_POZ = NR_POZ - 1 where (NR_POZ > " + zrodloId + ") and (STR = '" + source + "')");
                     }
-                    if (i == "WIECEJ")
+                    if (tryb == "WIECEJ")
                     {
                         fun.q1ms("select ILOSC, VAT_P, UPUST_P, WART_JB from TEMP_01 where (NR_POZ = " + zrodloId + ") and (STR = '" + source + "')");
                         if (glob.rekordyms1.Read())
                         {
-                            decimal przeniesiono = glob.rekordyms1.GetDecimal(0);
+                            decimal nowaIlosc = glob.rekordyms1.GetDecimal(0);
                             // The remaining quantity is repriced, e.g. 5 minus 2 moved leaves 3 at
                             // WART_JB.
-                            przeniesiono = przeniesiono - przenieslem;
+                            nowaIlosc = nowaIlosc - przenieslem;
                             Klasy.SetVat_P(glob.rekordyms1.GetDecimal(1));
                             Klasy.SetUpust(glob.rekordyms1.GetDecimal(2));
-                            Klasy.SetIlosc(Convert.ToDouble(przeniesiono));
+                            Klasy.SetIlosc(Convert.ToDouble(nowaIlosc));
                             Klasy.SetWart_JB(glob.rekordyms1.GetDecimal(3));
                             Klasy.Oblicz_Brutto();
 
                             polecenie = "update TEMP_01";
-                            polecenie = polecenie + " set ILOSC = '" + (przeniesiono).ToString().Replace(',', '.') + "', WART_NU = '" + (Klasy.GetWart_NU()).ToString().Replace(',', '.') + "', WART_BU = '" + (Klasy.GetWart_BU()).ToString().Replace(',', '.') + "', WART_VU = '" + (Klasy.GetWart_VU()).ToString().Replace(',', '.') + "' where (NR_POZ = " + zrodloId + ") and (ID_TW > 0) and (STR = '" + source + "')";
+                            polecenie = polecenie + " set ILOSC = '" + nowaIlosc.ToString().Replace(',', '.') + "', WART_NU = '" + (Klasy.GetWart_NU()).ToString().Replace(',', '.') + "', WART_BU = '" + (Klasy.GetWart_BU()).ToString().Replace(',', '.') + "', WART_VU = '" + (Klasy.GetWart_VU()).ToString().Replace(',', '.') + "' where (NR_POZ = " + zrodloId + ") and (ID_TW > 0) and (STR = '" + source + "')";
                             fun.mbdms(polecenie);
                         }
                     }
@@ -605,7 +594,6 @@ namespace CyvoNo
                 return;
             }
         }
-        ///<summary> buttonPodziel_Click <param name='sender'>sender</param><param name='e'>e</param></summary>
 		private void buttonPodziel_Click(object sender, EventArgs e)
 		{
 						
